@@ -1,0 +1,7 @@
+/// <summary>
+/// Empty message from Battery; Player adds score and battery when it arrives.
+/// </summary>
+public class GetBatteryEvent
+{
+
+}
