@@ -78,7 +78,7 @@ public static class Program
             Spawn<Bat>(11, 2.5f, "moveY", 1f, "time", 1f, "damage", 1f),
             Spawn<Ghost>(13, 2, "moveX", 3f, "time", 2f, "damage", 2f),
             Spawn<Medusa>(15, 3, "moveX", -3f, "damage", 3f),
-            Spawn<Snake>(17, -0.2f, "moveX", 2f, "time", 2.5f, "damage", 2.5f)
+            Spawn<Snake>(17, -0.2f, "moveX", 2f, "time", 2f, "damage", 2.5f)
         };
         var platforms = new[] { Ground("PlatformA", 0, 1.5f, 2, 0.3f), Ground("PlatformB", 0, 2.5f, 2, 0.3f) };
         Host.objects.RemoveAll(platforms.Contains);
@@ -99,10 +99,7 @@ public static class Program
     private static GameObject Box(string name, float x, float y, float width, float height, bool trigger, Transform parent = null)
     {
         var obj = new GameObject(name);
-        if (parent != null)
-        {
-            obj.transform.parent = parent;
-        }
+        obj.transform.SetParent(parent);
         obj.transform.localPosition = new Vector3(x, y, 0);
         if (width > 0)
         {

@@ -30,28 +30,13 @@ namespace DG.Tweening
     /// <summary>
     /// Moves one number from its start to its end, a leg of duration seconds at a time.
     /// </summary>
-    public class Tween
+    public class Tween(GameObject target, float from, float to, float duration, Action<float> set)
     {
-        private readonly GameObject target;
-        private readonly float from;
-        private readonly float to;
-        private readonly float duration;
-        private readonly Action<float> set;
         private Ease ease;
         private int loops = 1;
         private int legs;
         private double elapsed;
         private Action stepComplete;
-
-        internal Tween(GameObject target, float from, float to, float duration, Action<float> set)
-        {
-            this.target = target;
-            this.from = from;
-            this.to = to;
-            this.duration = duration;
-            this.set = set;
-            DOTween.tweens.Add(this);
-        }
 
         public Tween SetEase(Ease ease)
         {
@@ -59,14 +44,12 @@ namespace DG.Tweening
             return this;
         }
 
-        /// <summary>loops legs in all, -1 for ever.</summary>
         public Tween SetLoops(int loops, LoopType loopType)
         {
             this.loops = loops;
             return this;
         }
 
-        /// <summary>Called after each leg.</summary>
         public Tween OnStepComplete(Action action)
         {
             stepComplete = action;
@@ -116,7 +99,7 @@ namespace DG.Tweening
     /// </summary>
     public static class DOTween
     {
-        internal static readonly List<Tween> tweens = new List<Tween>();
+        private static readonly List<Tween> tweens = new List<Tween>();
 
         static DOTween()
         {
@@ -125,16 +108,22 @@ namespace DG.Tweening
 
         public static Tween ToAlpha(Func<Color> getter, Action<Color> setter, float endValue, float duration)
         {
-            return new Tween(null, getter().a, endValue, duration, alpha =>
+            return Add(new Tween(null, getter().a, endValue, duration, alpha =>
             {
                 var color = getter();
                 color.a = alpha;
                 setter(color);
-            });
+            }));
         }
 
-        public static Tween DOMoveX(this Transform transform, float endValue, float duration) => new Tween(transform.gameObject, transform.position.x, endValue, duration, x => transform.position = new Vector3(x, transform.position.y, transform.position.z));
+        public static Tween DOMoveX(this Transform transform, float endValue, float duration) => Add(new Tween(transform.gameObject, transform.position.x, endValue, duration, x => transform.position = new Vector3(x, transform.position.y, transform.position.z)));
 
-        public static Tween DOMoveY(this Transform transform, float endValue, float duration) => new Tween(transform.gameObject, transform.position.y, endValue, duration, y => transform.position = new Vector3(transform.position.x, y, transform.position.z));
+        public static Tween DOMoveY(this Transform transform, float endValue, float duration) => Add(new Tween(transform.gameObject, transform.position.y, endValue, duration, y => transform.position = new Vector3(transform.position.x, y, transform.position.z)));
+
+        private static Tween Add(Tween tween)
+        {
+            tweens.Add(tween);
+            return tween;
+        }
     }
 }

@@ -22,11 +22,8 @@ namespace UniRx
 
         public IObservable<T> Receive<T>()
         {
-            if (!subjects.TryGetValue(typeof(T), out var subject))
-            {
-                subjects[typeof(T)] = subject = new Subject<T>();
-            }
-            return (Subject<T>)subject;
+            subjects.TryAdd(typeof(T), new Subject<T>());
+            return (Subject<T>)subjects[typeof(T)];
         }
     }
 
@@ -47,10 +44,8 @@ namespace UniRx
             };
         }
 
-        /// <summary>One value a frame.</summary>
         public static IObservable<long> EveryUpdate() => frames;
 
-        /// <summary>One value after dueTime of game time.</summary>
         public static IObservable<long> Timer(TimeSpan dueTime) => RxObservable.Timer(dueTime, clock);
 
         public static IObservable<TResult> Select<T, TResult>(this IObservable<T> source, Func<T, TResult> selector) => RxObservable.Select(source, selector);

@@ -26,17 +26,14 @@ namespace UnityEngine
 
         public static implicit operator bool(Object obj) => obj != null && !(obj is Component component ? component.gameObject : obj).destroyed;
 
-        /// <summary>The object goes at the end of the frame.</summary>
         public static void Destroy(GameObject obj) => Host.doomed.Add(obj);
 
-        /// <summary>Copies a prefab, its children and its components with their field values, under parent.</summary>
+        /// <summary>Copies a prefab's position, children and components with their field values, under parent.</summary>
         public static GameObject Instantiate(GameObject original, Transform parent)
         {
             var copy = new GameObject(original.name + "(Clone)") { tag = original.tag, layer = original.layer, activeSelf = original.activeSelf };
-            copy.transform.parent = parent;
+            copy.transform.SetParent(parent);
             copy.transform.localPosition = original.transform.localPosition;
-            copy.transform.localRotation = original.transform.localRotation;
-            copy.transform.localScale = original.transform.localScale;
             foreach (var component in original.components)
             {
                 var clone = (Component)component.MemberwiseClone();
@@ -114,17 +111,7 @@ namespace UnityEngine
         public Quaternion localRotation = new Quaternion(0, 0, 0, 1);
         public Vector3 localScale = new Vector3(1, 1, 1);
         internal readonly List<Transform> children = new List<Transform>();
-        private Transform _parent;
-
-        public Transform parent
-        {
-            get { return _parent; }
-            set
-            {
-                _parent = value;
-                value.children.Add(this);
-            }
-        }
+        public Transform parent { get; private set; }
 
         public Vector3 position
         {
@@ -137,20 +124,16 @@ namespace UnityEngine
             get => localRotation;
             set => localRotation = value;
         }
+
+        public void SetParent(Transform parent) => (this.parent = parent)?.children.Add(this);
     }
 
     /// <summary>
     /// A 2D point or vector.
     /// </summary>
-    public struct Vector2
+    public struct Vector2(float x, float y)
     {
-        public float x, y;
-
-        public Vector2(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-        }
+        public float x = x, y = y;
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 
@@ -160,16 +143,9 @@ namespace UnityEngine
     /// <summary>
     /// A 3D point or vector.
     /// </summary>
-    public struct Vector3
+    public struct Vector3(float x, float y, float z)
     {
-        public float x, y, z;
-
-        public Vector3(float x, float y, float z)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-        }
+        public float x = x, y = y, z = z;
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 
@@ -177,7 +153,6 @@ namespace UnityEngine
 
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 
-        /// <summary>From a to b by t, held between 0 and 1.</summary>
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Math.Clamp(t, 0f, 1f);
@@ -188,17 +163,9 @@ namespace UnityEngine
     /// <summary>
     /// A rotation, kept as the four numbers it is made of.
     /// </summary>
-    public struct Quaternion
+    public struct Quaternion(float x, float y, float z, float w)
     {
-        public float x, y, z, w;
-
-        public Quaternion(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
+        public float x = x, y = y, z = z, w = w;
 
         /// <summary>Turns by z, then x, then y degrees.</summary>
         public static Quaternion Euler(float x, float y, float z)
@@ -269,7 +236,7 @@ namespace UnityEngine
     /// </summary>
     public static class Physics2D
     {
-        /// <summary>A box on a layer in layerMask that overlaps the area between the two corners, else null.</summary>
+        /// <summary>A box on a layer in layerMask that overlaps the area, else null.</summary>
         public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask)
         {
             var min = new Vector2(Math.Min(pointA.x, pointB.x), Math.Min(pointA.y, pointB.y));
@@ -292,7 +259,6 @@ namespace UnityEngine
 
         public static bool GetButtonDown(string buttonName) => GetKeyDown(Key(buttonName));
 
-        /// <summary>Held now and not in the frame before.</summary>
         public static bool GetKeyDown(string name) => now.Contains(name) && !before.Contains(name);
 
         private static string Key(string buttonName) => buttonName == "Jump" ? "space" : buttonName;
@@ -323,7 +289,6 @@ namespace UnityEngine
     {
         private static readonly System.Random random = new System.Random();
 
-        /// <summary>From min up to but not including max.</summary>
         public static int Range(int min, int max) => random.Next(min, max);
     }
 
@@ -371,7 +336,6 @@ namespace UnityEngine
         private const BindingFlags Own = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 
-        /// <summary>One frame of 1/60 s with these keys held.</summary>
         public static void Frame(params string[] keys)
         {
             Input.before = Input.now;
@@ -415,7 +379,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The components of type T on active objects.</summary>
         internal static List<T> All<T>() => objects.Where(obj => obj.activeInHierarchy).SelectMany(obj => obj.components.OfType<T>()).ToList();
 
         private static void Send(string method)
@@ -449,7 +412,6 @@ namespace UnityEngine
             }
             obj.transform.children.ForEach(child => Remove(child.gameObject));
             obj.destroyed = true;
-            obj.components.OfType<MonoBehaviour>().ToList().ForEach(behaviour => Call(behaviour, "OnDestroy"));
             obj.onDestroy?.Invoke();
             objects.Remove(obj);
         }
@@ -471,16 +433,12 @@ namespace UnityEngine
                     Vector2 a = own.transform.position, b = wall.transform.position;
                     float dx = (own.size.x + wall.size.x) / 2 - Math.Abs(a.x - b.x);
                     float dy = (own.size.y + wall.size.y) / 2 - Math.Abs(a.y - b.y);
-                    if (dx <= 0 || dy <= 0)
-                    {
-                        continue;
-                    }
-                    if (dx < dy)
+                    if (dx > 0 && dx < dy)
                     {
                         body.transform.position += new Vector3(Math.Sign(a.x - b.x) * dx, 0, 0);
                         body.velocity.x = 0;
                     }
-                    else
+                    else if (dx > 0 && dy > 0)
                     {
                         body.transform.position += new Vector3(0, Math.Sign(a.y - b.y) * dy, 0);
                         body.velocity.y = 0;
