@@ -40,7 +40,7 @@ namespace UnityEngine
                 clone.gameObject = copy;
                 copy.components.Add(clone);
             }
-            foreach (var child in original.transform.children.ToList())
+            foreach (var child in original.transform.children)
             {
                 Instantiate(child.gameObject, copy.transform);
             }
