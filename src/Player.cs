@@ -175,11 +175,10 @@ public class Player : MonoBehaviour
         // ジャンプ
         Jump();
 
-        // Drain is a fixed 0.003 per frame, not scaled by time: at 60 fps about 0.18 per second,
-        // so a battery of 10 lasts about 55 s.
+        // Drains 0.18 a second (0.003 a frame at 60 fps), so a battery of 10 lasts about 55 s.
         if (battery > 0)
         {
-            battery -= 0.003f;
+            battery -= 0.18f * Time.deltaTime;
             UpdateFlashlight();
         }
         else

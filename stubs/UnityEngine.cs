@@ -267,11 +267,11 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Game time: a frame is 1/60 s.
+    /// Game time: a frame is 1/60 s unless the host sets another frame rate.
     /// </summary>
     public static class Time
     {
-        public static readonly float deltaTime = 1f / 60;
+        public static float deltaTime = 1f / 60;
     }
 
     /// <summary>

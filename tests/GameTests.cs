@@ -110,7 +110,9 @@ public class GameTests
     public void AnEmptyBatteryEndsTheGameOnceAndRStartsAgain()
     {
         Host.Set(Program.player, "battery", 0.01f);
-        Run(1);
+        Time.deltaTime = 1f / 120;
+        Run(2);
+        Time.deltaTime = 1f / 60;
         Assert.Equal(0.007f, Light, 4);
         Player.score = 500;
         Run(60);
