@@ -9,15 +9,15 @@ public class Ghost : Enemy
 {
     [SerializeField] private float moveX;
     [SerializeField] private float time;
-    private bool duration;
+    private bool isTurned;
 
     protected override void MoveExtension()
     {
         // 動きを止めない
         transform.DOMoveX(transform.position.x + moveX, time).SetEase(Ease.InOutCirc).SetLoops(-1, LoopType.Yoyo).OnStepComplete(() =>
         {
-            duration = !duration;
-            if (duration)
+            isTurned = !isTurned;
+            if (isTurned)
             {
                 // A raw quaternion (0,180,0,0) is used here as a facing flip, the same values
                 // Player uses for facing left.

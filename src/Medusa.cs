@@ -8,7 +8,7 @@ using DG.Tweening;
 public class Medusa : Enemy
 {
     [SerializeField] private float moveX;
-    private bool duration;
+    private bool isTurned;
 
     protected override void MoveExtension()
     {
@@ -16,8 +16,8 @@ public class Medusa : Enemy
         // 動きを止めない
         transform.DOMoveX(transform.position.x + moveX, 10f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo).OnStepComplete(() =>
         {
-            duration = !duration;
-            if (duration)
+            isTurned = !isTurned;
+            if (isTurned)
             {
                 transform.rotation = new Quaternion(0f, 180f, 0f, 0f);
             }

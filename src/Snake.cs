@@ -8,15 +8,15 @@ public class Snake : Enemy
 {
     [SerializeField] private float moveX;
     [SerializeField] private float time;
-    private bool duration;
+    private bool isTurned;
 
     protected override void  MoveExtension()
     {
         // 動きを止めない
         transform.DOMoveX(transform.position.x + moveX, time).SetEase(Ease.InOutCubic).SetLoops(-1, LoopType.Yoyo).OnStepComplete(() =>
         {
-            duration = !duration;
-            if (duration)
+            isTurned = !isTurned;
+            if (isTurned)
             {
                 transform.rotation = new Quaternion(0f, 180f, 0f, 0f);
             }
