@@ -19,15 +19,15 @@ public class Camera : MonoBehaviour
 
     void LateUpdate()
     {
-        float yMin = obj.transform.position.y + cameraVec.y;
+        float targetY = obj.transform.position.y + cameraVec.y;
         // Once the target y plus offset reaches yMax, the camera keeps its current height and
         // stops climbing.
-        if (yMax <= yMin)
+        if (yMax <= targetY)
         {
-            yMin = transform.position.y;
+            targetY = transform.position.y;
         }
         // Lerp by speed times deltaTime eases toward the target; a product of 1 or more snaps
         // straight onto it.
-        transform.position = Vector3.Lerp(transform.position, new Vector3(obj.transform.position.x - cameraVec.x, yMin, obj.transform.position.z + cameraVec.z), cameraSpeed * Time.deltaTime);
+        transform.position = Vector3.Lerp(transform.position, new Vector3(obj.transform.position.x - cameraVec.x, targetY, obj.transform.position.z + cameraVec.z), cameraSpeed * Time.deltaTime);
     }
 }
