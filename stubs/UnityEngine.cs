@@ -267,7 +267,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Game time: a frame is 1/60 s unless the host sets another frame rate.
+    /// Game time: a frame is 1/60 s unless a caller sets deltaTime.
     /// </summary>
     public static class Time
     {
